@@ -48,7 +48,7 @@ namespace CSProCodeColorizer.Tests
             control<TextBox>("sourceBox").Text = code;
             string text = dest;
             if (mode == 2)
-                return text.Substring(7, text.Length - 7 - 8);
+                return text.Substring("[cspro]".Length, text.Length - "[cspro][/cspro]".Length);
             int start = text.IndexOf("'>") + 2;
             return text.Substring(start, text.LastIndexOf("</div>") - start);
         }
