@@ -46,7 +46,7 @@ namespace CSProCodeColorizer
 
             functionListing = new ArrayList();
             lineNumber = 1;
-            rowNumber = 0;
+            columnNumber = 0;
 
             StringBuilder tmp = new StringBuilder(startCodeBox());
             if (lineNumbersCheckbox.Checked)
@@ -66,7 +66,7 @@ namespace CSProCodeColorizer
             {
                 char ch = ce.Current;
                 alreadyRead = false;
-                rowNumber++;
+                columnNumber++;
 
                 if (ch == '{')
                 {
@@ -78,7 +78,7 @@ namespace CSProCodeColorizer
                     bool nextRead = ce.MoveNext();
                     if (nextRead && ce.Current == '/')
                     {
-                        rowNumber++;
+                        columnNumber++;
                         tmp.Append(addComment(readUntilEndLineComment(ce)));
                         // The comment ends with its line break, or with the input.
                         prevChar = '\n';
@@ -95,9 +95,9 @@ namespace CSProCodeColorizer
                 else if (ch == '"' || ch == '\'')
                 {
                     tmp.Append(addString(readUntilEndString(ce, ch)));
-                    // A string closed by a line break leaves rowNumber at 0 (addNewline resets
+                    // A string closed by a line break leaves columnNumber at 0 (addNewline resets
                     // it), so what follows starts a line.
-                    prevChar = (rowNumber == 0) ? '\n' : ch;
+                    prevChar = (columnNumber == 0) ? '\n' : ch;
                 }
                 else if (ch >= '0' && ch <= '9')
                 {

@@ -33,7 +33,7 @@ namespace CSProCodeColorizer
         /// </summary>
         private System.ComponentModel.Container components = null;
         private int lineNumber;
-        private int rowNumber;
+        private int columnNumber;
         private ArrayList functionListing;
         private string[] reservedWordsList;
 
@@ -417,9 +417,9 @@ namespace CSProCodeColorizer
                 do
                 {
                     char ch = ce.Current;
-                    // otherCharacterToHTML may reset rowNumber (newline) or advance it further
+                    // otherCharacterToHTML may reset columnNumber (newline) or advance it further
                     // (tab), so the increment must come before that call.
-                    rowNumber++;   // otherCharacterToHTML might change this, so default to incrementing
+                    columnNumber++;   // otherCharacterToHTML might change this, so default to incrementing
 
                     // format certain characters for html
                     temp = otherCharacterToHTML(ch, prevChar);
@@ -448,7 +448,7 @@ namespace CSProCodeColorizer
                 do
                 {
                     char ch = ce.Current;
-                    rowNumber++;   // otherCharacterToHTML might change this, so default to incrementing
+                    columnNumber++;   // otherCharacterToHTML might change this, so default to incrementing
 
                     // format certain characters for html
                     temp = otherCharacterToHTML(ch, prevChar);
@@ -474,14 +474,14 @@ namespace CSProCodeColorizer
                 do
                 {
                     char ch = ce.Current;
-                    rowNumber++;
+                    columnNumber++;
                     if ((ch < 48 || ch > 57) && ch != '.')
                     {
                         // alreadyRead=true means ce.Current holds a character this method did not
-                        // use, and the caller must process it next. rowNumber is stepped back so
+                        // use, and the caller must process it next. columnNumber is stepped back so
                         // that character is not counted twice.
                         alreadyRead = true;
-                        rowNumber--;
+                        columnNumber--;
                         return retVal;
                     }
                     retVal += ch;
@@ -504,7 +504,7 @@ namespace CSProCodeColorizer
                 do
                 {
                     char ch = ce.Current;
-                    rowNumber++;   // otherCharacterToHTML might change this, so default to incrementing
+                    columnNumber++;   // otherCharacterToHTML might change this, so default to incrementing
 
                     // format certain characters for html
                     temp = otherCharacterToHTML(ch, prevChar);
@@ -530,14 +530,14 @@ namespace CSProCodeColorizer
                 do
                 {
                     char ch = ce.Current;
-                    rowNumber++;
+                    columnNumber++;
 
                     if (!charCouldBeVariableName(ch))
                     {
                         // Same contract as readNumber: the terminating character stays in
                         // ce.Current for the caller, and its column is not counted here.
                         alreadyRead = true;
-                        rowNumber--;
+                        columnNumber--;
                         return retVal;
                     }
                     retVal += ch;
@@ -663,23 +663,23 @@ namespace CSProCodeColorizer
         private string addTab()
         {
             string retVal = "";
-            // rowNumber is the 1-based column of the tab itself, so this pads to the next multiple
+            // columnNumber is the 1-based column of the tab itself, so this pads to the next multiple
             // of 4. Column 1 gives 4 spaces, column 3 gives 2 and column 4 gives 1.
-            int spaces = 4 - ((rowNumber - 1) % 4);
+            int spaces = 4 - ((columnNumber - 1) % 4);
             for (int i = spaces; i > 0; --i)
                 retVal += spaceWord();
 
-            // This leaves rowNumber on the last padded column. The caller already counted the
+            // This leaves columnNumber on the last padded column. The caller already counted the
             // tab's own column, hence minus 1.
-            rowNumber +=  spaces - 1;
+            columnNumber +=  spaces - 1;
             return retVal;
         }
 
         private string addNewline()
         {
-            // rowNumber restarts at 0 so the first character of the next line is column 1 for
+            // columnNumber restarts at 0 so the first character of the next line is column 1 for
             // tab-stop arithmetic.
-            rowNumber=0;
+            columnNumber=0;
             string tmp = (htmlMode.SelectedIndex == 2) ? "\r\n" : "<br />";
 
             // lineNumber is advanced only on a line break, so numbering of the first line depends
