@@ -332,13 +332,13 @@ namespace CSProCodeColorizer
 
         private void loadButton_Click(object sender, System.EventArgs e)
         {
-            System.Windows.Forms.OpenFileDialog saveDialog = new System.Windows.Forms.OpenFileDialog();
+            System.Windows.Forms.OpenFileDialog openDialog = new System.Windows.Forms.OpenFileDialog();
 
-            saveDialog.Filter = "CSPro logic files (*.apc;*.app)|*.apc;*.app|All files (*.*)|*.*" ;
-            saveDialog.FilterIndex = 1 ;
+            openDialog.Filter = "CSPro logic files (*.apc;*.app)|*.apc;*.app|All files (*.*)|*.*" ;
+            openDialog.FilterIndex = 1 ;
 
-            if(saveDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK )
-                loadFile(saveDialog.FileName);
+            if(openDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK )
+                loadFile(openDialog.FileName);
         }
 
         private void loadFile(string filename)
