@@ -409,7 +409,7 @@ namespace CSProCodeColorizer
 
         private string readUntilEndBracketComment(CharEnumerator ce)
         {
-            string tmp="{",temp;
+            string tmp="{";
             int bracketDepth=1;
             char prevChar='\0';
             if (ce.MoveNext()) 
@@ -422,8 +422,7 @@ namespace CSProCodeColorizer
                     columnNumber++;   // otherCharacterToHTML might change this, so default to incrementing
 
                     // format certain characters for html
-                    temp = otherCharacterToHTML(ch, prevChar);
-                    tmp += temp;
+                    tmp += otherCharacterToHTML(ch, prevChar);
 
                     // Braces nest, so the comment ends only at the brace that brings the depth
                     // back to 0, and that brace is included. An unclosed comment consumes the rest
@@ -441,7 +440,7 @@ namespace CSProCodeColorizer
 
         private string readUntilEndLineComment(CharEnumerator ce)
         {
-            string tmp="//",temp;
+            string tmp="//";
             char prevChar = '\0';
             if (ce.MoveNext()) 
             {
@@ -451,8 +450,7 @@ namespace CSProCodeColorizer
                     columnNumber++;   // otherCharacterToHTML might change this, so default to incrementing
 
                     // format certain characters for html
-                    temp = otherCharacterToHTML(ch, prevChar);
-                    tmp += temp;
+                    tmp += otherCharacterToHTML(ch, prevChar);
 
                     // The newline is converted and included before stopping, so the line break
                     // (and any line number) goes out inside the comment text.
@@ -496,7 +494,6 @@ namespace CSProCodeColorizer
 
         private string readUntilEndString(CharEnumerator ce, char quoteChar)
         {
-            string temp;
             string tmp = new string(quoteChar, 1);
             char prevChar = '\0';
             if (ce.MoveNext()) 
@@ -507,8 +504,7 @@ namespace CSProCodeColorizer
                     columnNumber++;   // otherCharacterToHTML might change this, so default to incrementing
 
                     // format certain characters for html
-                    temp = otherCharacterToHTML(ch, prevChar);
-                    tmp += temp;
+                    tmp += otherCharacterToHTML(ch, prevChar);
 
                     // A quote preceded by a backslash does not close the string. A line end also
                     // closes it, so an unterminated string cannot swallow later lines.
