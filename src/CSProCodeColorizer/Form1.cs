@@ -401,7 +401,7 @@ namespace CSProCodeColorizer
 
         private bool charCouldBeVariableName(char ch)
         {
-            if ( ( ch >= 0x61 && ch <= 0x7a ) || ( ch >= 0x41 && ch <= 0x5a ) || ( ch >= 0x30 && ch <= 0x39 ) || ch == 0x5f )
+            if ( ( ch >= 'a' && ch <= 'z' ) || ( ch >= 'A' && ch <= 'Z' ) || ( ch >= '0' && ch <= '9' ) || ch == '_' )
                 return(true);
 
             return(false);
@@ -473,7 +473,7 @@ namespace CSProCodeColorizer
                 {
                     char ch = ce.Current;
                     columnNumber++;
-                    if ((ch < 48 || ch > 57) && ch != '.')
+                    if ((ch < '0' || ch > '9') && ch != '.')
                     {
                         // alreadyRead=true means ce.Current holds a character this method did not
                         // use, and the caller must process it next. columnNumber is stepped back so
@@ -591,14 +591,14 @@ namespace CSProCodeColorizer
                 if (htmlMode.SelectedIndex!=2)
                    return "&amp;";
             }
-            else if (ch==0x20)     // space char
+            else if (ch==' ')
             {
                 // Only a space that follows another space, a line break, a tab or the start of
                 // input becomes a non-breaking space. HTML would otherwise collapse the run, while
                 // single spaces between words stay plain.
                 switch (prevCh)
                 {
-                    case (char)0x20:
+                    case ' ':
                     case '\n':
                     case '\t':
                     case '\0':      return spaceWord();
